@@ -181,6 +181,7 @@ namespace WorkingMOC
                     }
                     SaveLoad.LoadIniFile("scripts//WorkingMOC//Storage//Vehicle.ini");
                     SaveLoad.LoadAV();
+                    VehicleinCargoBay = SaveLoad.SavedVehicle;
                     // Setting IsDriveable to false keeps the loaded vehicle parked in the bay
                     // until E is pressed inside it.
                     VehicleinCargoBay.IsDriveable = false;
