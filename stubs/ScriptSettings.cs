@@ -54,8 +54,9 @@ namespace GTA
         }
         public T GetValue<T>(string section, string name, T defaultvalue)
         {
+            Dictionary<string, string> values;
             string value;
-            if (!Section(section).TryGetValue(name, out value))
+            if (!sections.TryGetValue(section, out values) || !values.TryGetValue(name, out value))
             {
                 return defaultvalue;
             }
