@@ -15,7 +15,9 @@ namespace WorkingMOC
         MenuPool modMenuPool; 
         UIMenu mainMenu;
         UIMenu Options;
-        ScriptSettings Config;
+        // One config for every instance, so that the reset script's own instance and the truck
+        // save into the same settings.
+        static ScriptSettings Config;
         public Vehicle Cab;
         public Vehicle Trailer;
         public bool Created;
@@ -184,7 +186,10 @@ namespace WorkingMOC
                     VehicleinCargoBay = SaveLoad.SavedVehicle;
                     // Setting IsDriveable to false keeps the loaded vehicle parked in the bay
                     // until E is pressed inside it.
-                    VehicleinCargoBay.IsDriveable = false;
+                    if (VehicleinCargoBay != null)
+                    {
+                        VehicleinCargoBay.IsDriveable = false;
+                    }
                 }
             };
             // Each special vehicle reads its own ini for the bay position, is created there, has
@@ -345,7 +350,7 @@ namespace WorkingMOC
             UIMenuListItem list = new UIMenuListItem("Tint ", Tints, 0);
             UIMenuListItem CabColor2 = new UIMenuListItem("Primary Color ", listofColors, 0);
 
-            TrailerColors.AddItem(CabColor1);
+            TrailerColors.AddItem(CabColor2);
             UIMenuItem GetTrailerColor1 = new UIMenuItem("Get Trailer Primary Color");
             TrailerColors.AddItem(GetTrailerColor1);
             UIMenuItem GetTrailerColor2 = new UIMenuItem("Get Trailer Secondary Color");
@@ -382,7 +387,7 @@ namespace WorkingMOC
                     {
                         // The selected entry is looked up by its index in the same colour list
                         // that filled the menu item.
-                        int SelectedColor = CabColor1.Index;
+                        int SelectedColor = CabColor2.Index;
                         Trailer.PrimaryColor = listofColors[SelectedColor];
                         TrailerPrimary = Trailer.PrimaryColor;
                         Config.SetValue<VehicleColor>("Trailer", "Primary", TrailerPrimary);
@@ -393,7 +398,7 @@ namespace WorkingMOC
                 {
                     if (Trailer != null)
                     {
-                        int SelectedColor = CabColor1.Index;
+                        int SelectedColor = CabColor2.Index;
                         Trailer.SecondaryColor = listofColors[SelectedColor];
                         TrailerSecondary = Trailer.SecondaryColor;
                         Config.SetValue<VehicleColor>("Trailer", "Secondary", TrailerSecondary);
@@ -617,9 +622,9 @@ namespace WorkingMOC
             if (Trailer != null)
             {
                 // The save prompt appears only within 5 units of the trailer, with its trunk open
-                // and the player not driving the cab; the E handler below checks the same
-                // conditions.
-                if (World.GetDistance(Game.Player.Character.Position, Trailer.Position) < 5f && !Cab.GetPedOnSeat(VehicleSeat.Driver).IsPlayer && Trailer.IsDoorOpen(VehicleDoor.Trunk))
+                // and the player in a vehicle but not driving the cab; the E handler below checks
+                // the same conditions.
+                if (World.GetDistance(Game.Player.Character.Position, Trailer.Position) < 5f && !Cab.GetPedOnSeat(VehicleSeat.Driver).IsPlayer && Trailer.IsDoorOpen(VehicleDoor.Trunk) && Game.Player.Character.CurrentVehicle != null)
                 {
                     if (Trailer.IsAlive)
                     {
@@ -787,7 +792,7 @@ namespace WorkingMOC
             }
             if (Trailer != null)
             {
-                if (World.GetDistance(Game.Player.Character.Position, Trailer.Position) < 5f && !Cab.GetPedOnSeat(VehicleSeat.Driver).IsPlayer && Trailer.IsDoorOpen(VehicleDoor.Trunk))
+                if (World.GetDistance(Game.Player.Character.Position, Trailer.Position) < 5f && !Cab.GetPedOnSeat(VehicleSeat.Driver).IsPlayer && Trailer.IsDoorOpen(VehicleDoor.Trunk) && Game.Player.Character.CurrentVehicle != null)
                 {
                     if (Trailer.IsAlive)
                     {
@@ -795,7 +800,7 @@ namespace WorkingMOC
                         if (e.KeyCode == Keys.E)
                         {
                             // The current cab position is saved as the parking spot first, because
-                            // the exit key later respawns the truck at Spawn.
+                            // the truck is deleted and the exit key later respawns it at Spawn.
                             MOCPosSave = Cab.Position;
                             Spawn = MOCPosSave;
                             X = Spawn.X;
@@ -812,6 +817,8 @@ namespace WorkingMOC
                             SaveLoad.VehicleId = Game.Player.Character.CurrentVehicle;
                             SaveLoad.RoofId = Game.Player.Character.CurrentVehicle.GetMod(VehicleMod.Roof);
                             SaveLoad.Save();
+                            Cab.Delete();
+                            Trailer.Delete();
                             // The 50 ms wait lets the save finish before the player is teleported
                             // into the interior.
                             Wait(50);

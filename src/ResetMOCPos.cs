@@ -95,10 +95,10 @@ namespace WorkingMOC
         {
             if (e.KeyCode == Keys.E)
             {
-                if (World.GetDistance(Game.Player.Character.Position, ResetPos) < 2f)
+                if (World.GetDistance(Game.Player.Character.Position, ResetPos) < 4f)
                 {
-                    // Pressing E toggles the menu only within 2 units of ResetPos, although the
-                    // help text already shows from 4 units away.
+                    // Pressing E toggles the menu within the same 4 units of ResetPos that show
+                    // the help text.
                     mainMenu.Visible = !mainMenu.Visible;
                 }
             }
@@ -107,7 +107,17 @@ namespace WorkingMOC
 
         }
 
-
-
+        /// <summary>
+        /// When disposing, the reset blip and the blip of this script's own MobileOperationsCenter are
+        /// removed so they do not stay on the map after the script unloads.
+        /// </summary>
+        protected override void Dispose(bool A_0)
+        {
+            if (A_0)
+            {
+                ResetBlip.Remove();
+                AvengerMain.Dispose();
+            }
+        }
     }
 }

@@ -51,11 +51,13 @@ namespace WorkingMOC
             Config.Save();
         }
         /// <summary>
-        /// Creates the stored vehicle in the cargo bay; with nothing stored it creates nothing.
+        /// Creates the stored vehicle in the cargo bay; with nothing stored it creates nothing and the bay
+        /// holds no vehicle.
         /// </summary>
         public void LoadAV()
         {
             LoadIniFile(StoredVehicleFile);
+            SavedVehicle = null;
             VehicleHash model = Config.GetValue<VehicleHash>("Vehicle", "Model", 0);
             if (model != 0)
             {

@@ -13,10 +13,12 @@ namespace Tests
         [Fact]
         public void EStoresThePlayersOwnVehicle()
         {
-            Do(DriveCab, "move 2360 3219 47", "press H", "press Enter", "press Enter", "press Enter", "leave", "car Sultan");
-            Assert.Contains("help: Press E save current vehicle into MOC", Do("move 2363 3229 47"));
+            Do(DriveCab, "move 1110 -3012.95 5", "press H", "press Enter", "press Enter", "press Enter");
+            Assert.DoesNotContain("help", Do("leave", "move 1110 -2999 5"));
+            Assert.DoesNotContain("aborted", Do("press E"));
+            Assert.Contains("help: Press E save current vehicle into MOC", Do("car Sultan"));
             Do("press E");
-            Assert.Equal(2360f, Saved<float>(MOCFile, "Setup", "X"));
+            Assert.Equal(1110f, Saved<float>(MOCFile, "Setup", "X"));
             Assert.Equal(VehicleHash.Sultan, Saved<VehicleHash>(StoredFile, "Vehicle", "Model"));
             Assert.Equal(new Vector3(1103.59f, -3012.95f, -40f), Player.Position);
             Assert.Equal(Bay, Find(VehicleHash.Sultan).Position);
@@ -97,10 +99,12 @@ namespace Tests
         [Fact]
         public void PlayersStoredVehicleReplacesTheBayVehicle()
         {
-            File.AppendAllText(StoredFile, "Model=Sultan\n");
             Do(DriveCab, EnterCargoBay);
-            Do(CabOptions, "press Down", "press Enter", "press Enter");
+            Assert.DoesNotContain("aborted", Do(CabOptions, "press Down", "press Down", "press Enter", "press Enter"));
+            Assert.Empty(World.Vehicles);
+            Do("press Back", "press Up", "press Enter", "press Enter");
             Assert.NotNull(Find(VehicleHash.DuneFAV));
+            File.AppendAllText(StoredFile, "Model=Sultan\n");
             Assert.Contains("notification: Agent 14: Player's Saved Vehicle", Do("press Back", "press Down", "press Enter", "press Enter"));
             Assert.Null(Find(VehicleHash.DuneFAV));
             Assert.Equal(Bay, Find(VehicleHash.Sultan).Position);

@@ -14,9 +14,10 @@ namespace Tests
             string seen = Do("move 2038.38 3888 31");
             Assert.Contains("marker VerticalCylinder at (2035.38, 3888, 31), Red", seen);
             Assert.Contains("help: Press E open Mobile Opertions Center Reset Options", seen);
-            Assert.DoesNotContain("menu", Do("press E"));
-            Assert.Contains("menu Command Center", Do("move 2035.38 3888 31", "press E"));
-            Do("press Enter", "press Enter", "press Enter");
+            Assert.Contains("menu Command Center", Do("press E"));
+            Do("press Enter", "press Enter", "press Enter", "press Back", "press Back", "press Back");
+            Do(DriveCab, "press H", "press Enter", "press Down", "press Down", "press Enter", "press Right", "press Right", "press Down", "press Enter");
+            Assert.Equal(VehicleColor.MetallicRed, Saved<VehicleColor>(MOCFile, "CAB", "Primary"));
             Assert.Equal(2046f, Saved<float>(MOCFile, "Setup", "X"));
             Assert.Equal(3881f, Saved<float>(MOCFile, "Setup", "Y"));
             Assert.Equal(32f, Saved<float>(MOCFile, "Setup", "Z"));
