@@ -864,9 +864,9 @@ namespace WorkingMOC
         /// When disposing, the blip, cab and trailer are removed so they do not stay in the world
         /// after the script unloads.
         /// </summary>
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 if (MOCBlip != null)
                 {

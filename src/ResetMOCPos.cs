@@ -111,9 +111,9 @@ namespace WorkingMOC
         /// When disposing, the reset blip and the blip of this script's own MobileOperationsCenter are
         /// removed so they do not stay on the map after the script unloads.
         /// </summary>
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 ResetBlip.Remove();
                 AvengerMain.Dispose();

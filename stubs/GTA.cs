@@ -123,7 +123,7 @@ namespace GTA
         {
             Dispose(true);
         }
-        protected virtual void Dispose(bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
         }
         /// <summary>The host's part: one frame of this script, with the key pressed in it.</summary>
