@@ -336,7 +336,7 @@ namespace WorkingMOC
                 listofColors.Add(enumArray[i]);
             }
             UIMenu Opt = modMenuPool.AddSubMenu(Options, "Options");
-            UIMenu Lights = modMenuPool.AddSubMenu(Options, "Customization");
+            UIMenu Customization = modMenuPool.AddSubMenu(Options, "Customization");
             UIMenu CabColors = modMenuPool.AddSubMenu(Options, "Cab Colours");
             
             UIMenuListItem CabColor1 = new UIMenuListItem("Primary Color ", listofColors, 0);
@@ -347,37 +347,37 @@ namespace WorkingMOC
             CabColors.AddItem(GetCabColor2);
 
             UIMenu TrailerColors = modMenuPool.AddSubMenu(Options, "TrailerColours");
-            UIMenuListItem list = new UIMenuListItem("Tint ", Tints, 0);
-            UIMenuListItem CabColor2 = new UIMenuListItem("Primary Color ", listofColors, 0);
+            UIMenuListItem TintList = new UIMenuListItem("Tint ", Tints, 0);
+            UIMenuListItem TrailerColor1 = new UIMenuListItem("Primary Color ", listofColors, 0);
 
-            TrailerColors.AddItem(CabColor2);
+            TrailerColors.AddItem(TrailerColor1);
             UIMenuItem GetTrailerColor1 = new UIMenuItem("Get Trailer Primary Color");
             TrailerColors.AddItem(GetTrailerColor1);
             UIMenuItem GetTrailerColor2 = new UIMenuItem("Get Trailer Secondary Color");
             TrailerColors.AddItem(GetTrailerColor2);
 
 
-            Lights.AddItem(list);
+            Customization.AddItem(TintList);
             UIMenuItem noLivery = new UIMenuItem("No Livery");
-            Lights.AddItem(noLivery);
+            Customization.AddItem(noLivery);
             UIMenuItem Buy = new UIMenuItem("Buy Livery: $10,000");
-            Lights.AddItem(Buy);
+            Customization.AddItem(Buy);
             UIMenuItem noweapons = new UIMenuItem("No weapons ");
-            Lights.AddItem(noweapons);
+            Customization.AddItem(noweapons);
             UIMenuItem Weapons1 = new UIMenuItem("Front Turret");
-            Lights.AddItem(Weapons1);
+            Customization.AddItem(Weapons1);
             UIMenuItem Weapons2 = new UIMenuItem("Front, Rear, Side Turrets");
-            Lights.AddItem(Weapons2);
-            UIMenuItem Options1 = new UIMenuItem("Open Cargo Bay");
-            Opt.AddItem(Options1);
-            UIMenuItem Options0 = new UIMenuItem("Close Cargo Bay");
-            Opt.AddItem(Options0);
-            UIMenuItem Options2 = new UIMenuItem("Enter Cargo Bay");
-            Opt.AddItem(Options2);
-            UIMenuItem Options3 = new UIMenuItem("AutoPilot");
-            Opt.AddItem(Options3);
-            UIMenuItem Options4 = new UIMenuItem("Re-Attach Trailer");
-            Opt.AddItem(Options4);
+            Customization.AddItem(Weapons2);
+            UIMenuItem OpenCargoBay = new UIMenuItem("Open Cargo Bay");
+            Opt.AddItem(OpenCargoBay);
+            UIMenuItem CloseCargoBay = new UIMenuItem("Close Cargo Bay");
+            Opt.AddItem(CloseCargoBay);
+            UIMenuItem EnterCargoBay = new UIMenuItem("Enter Cargo Bay");
+            Opt.AddItem(EnterCargoBay);
+            UIMenuItem AutoPilot = new UIMenuItem("AutoPilot");
+            Opt.AddItem(AutoPilot);
+            UIMenuItem ReAttachTrailer = new UIMenuItem("Re-Attach Trailer");
+            Opt.AddItem(ReAttachTrailer);
 
             TrailerColors.OnItemSelect += (sender, item, index) =>
             {
@@ -387,7 +387,7 @@ namespace WorkingMOC
                     {
                         // The selected entry is looked up by its index in the same colour list
                         // that filled the menu item.
-                        int SelectedColor = CabColor2.Index;
+                        int SelectedColor = TrailerColor1.Index;
                         Trailer.PrimaryColor = listofColors[SelectedColor];
                         TrailerPrimary = Trailer.PrimaryColor;
                         Config.SetValue<VehicleColor>("Trailer", "Primary", TrailerPrimary);
@@ -398,7 +398,7 @@ namespace WorkingMOC
                 {
                     if (Trailer != null)
                     {
-                        int SelectedColor = CabColor2.Index;
+                        int SelectedColor = TrailerColor1.Index;
                         Trailer.SecondaryColor = listofColors[SelectedColor];
                         TrailerSecondary = Trailer.SecondaryColor;
                         Config.SetValue<VehicleColor>("Trailer", "Secondary", TrailerSecondary);
@@ -432,7 +432,7 @@ namespace WorkingMOC
                     }
                 }
             };
-            Lights.OnItemSelect += (sender, item, index) =>
+            Customization.OnItemSelect += (sender, item, index) =>
             {
                 // A livery of -1 removes it; the mod kit must be set before SetMod.
                 if (item == noLivery)
@@ -478,25 +478,25 @@ namespace WorkingMOC
                 // reapplies it.
                 if (item == Buy)
                 {
-                    int SelectedColor = list.Index;
+                    int SelectedColor = TintList.Index;
                     Vehicle Ed = Trailer;
                     Function.Call(Hash.SET_VEHICLE_MOD_KIT, Ed.Handle, 0);
-                    Ed.SetMod(VehicleMod.Livery, list.Index, true);
-                    Livery = list.Index;
+                    Ed.SetMod(VehicleMod.Livery, TintList.Index, true);
+                    Livery = TintList.Index;
                     Config.SetValue<int>("Setup", "Livery", Livery);
                     Config.Save();
                 }
             };
             Opt.OnItemSelect += (sender, item, index) =>
             {
-                if (item == Options1)
+                if (item == OpenCargoBay)
                 {
                     if (Trailer != null)
                     {
                         Trailer.OpenDoor(VehicleDoor.Trunk, false, false);
                     }
                 }
-                if (item == Options0)
+                if (item == CloseCargoBay)
                 {
                     if (Trailer != null)
                     {
@@ -504,12 +504,12 @@ namespace WorkingMOC
                     }
                 }
 
-                if (item == Options4)
+                if (item == ReAttachTrailer)
                 {
                     Function.Call(Hash.ATTACH_VEHICLE_TO_TRAILER, Cab, Trailer, 10);
                 }
 
-                if (item == Options3)
+                if (item == AutoPilot)
                 {
 
                     if (Cab != null)
@@ -546,7 +546,7 @@ namespace WorkingMOC
                 }
                 // The cab position is stored before the truck is deleted, so leaving the interior
                 // respawns the truck at the same place.
-                if (item == Options2)
+                if (item == EnterCargoBay)
                 {
                     if (Cab != null)
                     {

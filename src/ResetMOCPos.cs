@@ -49,13 +49,13 @@ namespace WorkingMOC
         {
             // The reset item is nested two levels deep: main menu, then "Options", then a second
             // "Options" submenu.
-            UIMenu ai = modMenuPool.AddSubMenu(Options, "Options");
-            UIMenuItem Options1 = new UIMenuItem("Reset MOC Position");
-            ai.AddItem(Options1);
+            UIMenu Opt = modMenuPool.AddSubMenu(Options, "Options");
+            UIMenuItem ResetMOCPosition = new UIMenuItem("Reset MOC Position");
+            Opt.AddItem(ResetMOCPosition);
 
-            ai.OnItemSelect += (sender, item, index) =>
+            Opt.OnItemSelect += (sender, item, index) =>
             {
-                if (item == Options1)
+                if (item == ResetMOCPosition)
                 {
                     // The target coordinates are literals passed here, not taken from
                     // AvengerOriginalpos.
