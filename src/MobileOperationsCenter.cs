@@ -387,8 +387,7 @@ namespace WorkingMOC
                     {
                         // The selected entry is looked up by its index in the same colour list
                         // that filled the menu item.
-                        int SelectedColor = TrailerColor1.Index;
-                        Trailer.PrimaryColor = listofColors[SelectedColor];
+                        Trailer.PrimaryColor = listofColors[TrailerColor1.Index];
                         TrailerPrimary = Trailer.PrimaryColor;
                         Config.SetValue<VehicleColor>("Trailer", "Primary", TrailerPrimary);
                         Config.Save();
@@ -398,8 +397,7 @@ namespace WorkingMOC
                 {
                     if (Trailer != null)
                     {
-                        int SelectedColor = TrailerColor1.Index;
-                        Trailer.SecondaryColor = listofColors[SelectedColor];
+                        Trailer.SecondaryColor = listofColors[TrailerColor1.Index];
                         TrailerSecondary = Trailer.SecondaryColor;
                         Config.SetValue<VehicleColor>("Trailer", "Secondary", TrailerSecondary);
                         Config.Save();
@@ -412,8 +410,7 @@ namespace WorkingMOC
                 {
                     if (Cab != null)
                     {
-                        int SelectedColor = CabColor1.Index;
-                        Cab.PrimaryColor = listofColors[SelectedColor];
+                        Cab.PrimaryColor = listofColors[CabColor1.Index];
                         CabPrimary = Cab.PrimaryColor;
                         Config.SetValue<VehicleColor>("CAB", "Primary", CabPrimary);
                         Config.Save();
@@ -424,8 +421,7 @@ namespace WorkingMOC
                 {
                     if (Cab != null)
                     {
-                        int SelectedColor = CabColor1.Index;
-                        Cab.SecondaryColor = listofColors[SelectedColor];
+                        Cab.SecondaryColor = listofColors[CabColor1.Index];
                         CabSecondary = Cab.SecondaryColor;
                         Config.SetValue<VehicleColor>("CAB", "Secondary", CabSecondary);
                         Config.Save();
@@ -448,27 +444,24 @@ namespace WorkingMOC
                 }
                 if (item == noweapons)
                 {
-                    Vehicle Ed = Trailer;
-                    Function.Call(Hash.SET_VEHICLE_MOD_KIT, Ed.Handle, 0);
-                    Ed.SetMod(VehicleMod.Roof, -1, true);
+                    Function.Call(Hash.SET_VEHICLE_MOD_KIT, Trailer.Handle, 0);
+                    Trailer.SetMod(VehicleMod.Roof, -1, true);
                     Weapons = -1;
                     Config.SetValue<int>("Setup", "Weapons", Weapons);
                     Config.Save();
                 }
                 if (item == Weapons2)
                 {
-                    Vehicle Ed = Trailer;
-                    Function.Call(Hash.SET_VEHICLE_MOD_KIT, Ed.Handle, 0);
-                    Ed.SetMod(VehicleMod.Roof, 1, true);
+                    Function.Call(Hash.SET_VEHICLE_MOD_KIT, Trailer.Handle, 0);
+                    Trailer.SetMod(VehicleMod.Roof, 1, true);
                     Weapons = 1;
                     Config.SetValue<int>("Setup", "Weapons", Weapons);
                     Config.Save();
                 }
                 if (item == Weapons1)
                 {
-                    Vehicle Ed = Trailer;
-                    Function.Call(Hash.SET_VEHICLE_MOD_KIT, Ed.Handle, 0);
-                    Ed.SetMod(VehicleMod.Roof, 0, true);
+                    Function.Call(Hash.SET_VEHICLE_MOD_KIT, Trailer.Handle, 0);
+                    Trailer.SetMod(VehicleMod.Roof, 0, true);
                     Weapons = 0;
                     Config.SetValue<int>("Setup", "Weapons", Weapons);
                     Config.Save();
@@ -478,10 +471,8 @@ namespace WorkingMOC
                 // reapplies it.
                 if (item == Buy)
                 {
-                    int SelectedColor = TintList.Index;
-                    Vehicle Ed = Trailer;
-                    Function.Call(Hash.SET_VEHICLE_MOD_KIT, Ed.Handle, 0);
-                    Ed.SetMod(VehicleMod.Livery, TintList.Index, true);
+                    Function.Call(Hash.SET_VEHICLE_MOD_KIT, Trailer.Handle, 0);
+                    Trailer.SetMod(VehicleMod.Livery, TintList.Index, true);
                     Livery = TintList.Index;
                     Config.SetValue<int>("Setup", "Livery", Livery);
                     Config.Save();
