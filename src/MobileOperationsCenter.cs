@@ -205,8 +205,8 @@ namespace WorkingMOC
                         VehicleinCargoBay.Delete();
                     }
                     SaveLoad.LoadIniFile("scripts//WorkingMOC//Special Vehicles//dunefav.ini");
-                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.DuneFAV, SaveLoad.VehhicleLoc);
-                    SaveLoad.Load2(VehicleinCargoBay);
+                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.DuneFAV, SaveLoad.VehicleLoc);
+                    SaveLoad.LoadSetup(VehicleinCargoBay);
                     VehicleinCargoBay.IsDriveable = false;
                 }
                 if (item == WT)
@@ -217,8 +217,8 @@ namespace WorkingMOC
                         VehicleinCargoBay.Delete();
                     }
                     SaveLoad.LoadIniFile("scripts//WorkingMOC//Special Vehicles//weaponizedtampa.ini");
-                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.WeaponizedTampa, SaveLoad.VehhicleLoc);
-                    SaveLoad.Load2(VehicleinCargoBay);
+                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.WeaponizedTampa, SaveLoad.VehicleLoc);
+                    SaveLoad.LoadSetup(VehicleinCargoBay);
                     VehicleinCargoBay.IsDriveable = false;
                 }
                 if (item == TC)
@@ -229,8 +229,8 @@ namespace WorkingMOC
                         VehicleinCargoBay.Delete();
                     }
                     SaveLoad.LoadIniFile("scripts//WorkingMOC//Special Vehicles//technicalcustom.ini");
-                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.TechnicalCustom, SaveLoad.VehhicleLoc);
-                    SaveLoad.Load2(VehicleinCargoBay);
+                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.TechnicalCustom, SaveLoad.VehicleLoc);
+                    SaveLoad.LoadSetup(VehicleinCargoBay);
                     VehicleinCargoBay.IsDriveable = false;
                 }
                 if (item == IC)
@@ -241,8 +241,8 @@ namespace WorkingMOC
                         VehicleinCargoBay.Delete();
                     }
                     SaveLoad.LoadIniFile("scripts//WorkingMOC//Special Vehicles//Insurgentcustom.ini");
-                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.Insurgent3, SaveLoad.VehhicleLoc);
-                    SaveLoad.Load2(VehicleinCargoBay);
+                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.Insurgent3, SaveLoad.VehicleLoc);
+                    SaveLoad.LoadSetup(VehicleinCargoBay);
                     VehicleinCargoBay.IsDriveable = false;
                 }
                 if (item == HT)
@@ -253,8 +253,8 @@ namespace WorkingMOC
                         VehicleinCargoBay.Delete();
                     }
                     SaveLoad.LoadIniFile("scripts//WorkingMOC//Special Vehicles//halftrack.ini");
-                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.Halftrack, SaveLoad.VehhicleLoc);
-                    SaveLoad.Load2(VehicleinCargoBay);
+                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.Halftrack, SaveLoad.VehicleLoc);
+                    SaveLoad.LoadSetup(VehicleinCargoBay);
                     VehicleinCargoBay.IsDriveable = false;
                 }
                 if (item == NS)
@@ -265,8 +265,8 @@ namespace WorkingMOC
                         VehicleinCargoBay.Delete();
                     }
                     SaveLoad.LoadIniFile("scripts//WorkingMOC//Special Vehicles//nightshark.ini");
-                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.Nightshark, SaveLoad.VehhicleLoc);
-                    SaveLoad.Load2(VehicleinCargoBay);
+                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.Nightshark, SaveLoad.VehicleLoc);
+                    SaveLoad.LoadSetup(VehicleinCargoBay);
                     VehicleinCargoBay.IsDriveable = false;
                 }
                 if (item == OP)
@@ -277,8 +277,8 @@ namespace WorkingMOC
                         VehicleinCargoBay.Delete();
                     }
                     SaveLoad.LoadIniFile("scripts//WorkingMOC//Special Vehicles//oppressor.ini");
-                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.Oppressor, SaveLoad.VehhicleLoc);
-                    SaveLoad.Load2(VehicleinCargoBay);
+                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.Oppressor, SaveLoad.VehicleLoc);
+                    SaveLoad.LoadSetup(VehicleinCargoBay);
                     VehicleinCargoBay.IsDriveable = false;
                 }
                 if (item == APC)
@@ -289,8 +289,8 @@ namespace WorkingMOC
                         VehicleinCargoBay.Delete();
                     }
                     SaveLoad.LoadIniFile("scripts//WorkingMOC//Special Vehicles//apc.ini");
-                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.Apc, SaveLoad.VehhicleLoc);
-                    SaveLoad.Load2(VehicleinCargoBay);
+                    VehicleinCargoBay = World.CreateVehicle(VehicleHash.Apc, SaveLoad.VehicleLoc);
+                    SaveLoad.LoadSetup(VehicleinCargoBay);
                     VehicleinCargoBay.IsDriveable = false;
                 }
             };
@@ -805,7 +805,7 @@ namespace WorkingMOC
                             IsInInterior = true;
                             // The player's current vehicle and its roof mod are handed to the
                             // storage object before saving.
-                            SaveLoad.VehicleId = Game.Player.Character.CurrentVehicle;
+                            SaveLoad.VehicleToSave = Game.Player.Character.CurrentVehicle;
                             SaveLoad.RoofId = Game.Player.Character.CurrentVehicle.GetMod(VehicleMod.Roof);
                             SaveLoad.Save();
                             Cab.Delete();

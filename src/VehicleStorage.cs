@@ -12,29 +12,29 @@ namespace WorkingMOC
     {
         public const string StoredVehicleFile = "scripts//WorkingMOC//Storage//Vehicle.ini";
         ScriptSettings Config;
-        public Vector3 VehhicleLoc;
+        public Vector3 VehicleLoc;
         public Vehicle SavedVehicle;
-        public Vehicle VehicleId;
+        public Vehicle VehicleToSave;
         public int RoofId;
 
         /// <summary>
-        /// Loads a vehicle file; VehhicleLoc becomes the cargo bay position it holds.
+        /// Loads a vehicle file; VehicleLoc becomes the cargo bay position it holds.
         /// </summary>
         public void LoadIniFile(string iniName)
         {
             Config = ScriptSettings.Load(iniName);
-            VehhicleLoc = Config.GetValue<Vector3>("Vehicle", "Location", VehhicleLoc);
+            VehicleLoc = Config.GetValue<Vector3>("Vehicle", "Location", VehicleLoc);
         }
         /// <summary>
-        /// Stores VehicleId with RoofId as its roof mod and removes it from the world, since it has driven
+        /// Stores VehicleToSave with RoofId as its roof mod and removes it from the world, since it has driven
         /// into the truck.
         /// </summary>
         public void Save()
         {
             LoadIniFile(StoredVehicleFile);
-            Config.SetValue<VehicleHash>("Vehicle", "Model", (VehicleHash)VehicleId.Model.Hash);
-            Write(VehicleId, RoofId);
-            VehicleId.Delete();
+            Config.SetValue<VehicleHash>("Vehicle", "Model", (VehicleHash)VehicleToSave.Model.Hash);
+            Write(VehicleToSave, RoofId);
+            VehicleToSave.Delete();
         }
         /// <summary>
         /// Writes the cargo bay vehicle's current setup back to the file it came from.
@@ -61,14 +61,14 @@ namespace WorkingMOC
             VehicleHash model = Config.GetValue<VehicleHash>("Vehicle", "Model", 0);
             if (model != 0)
             {
-                Load2(World.CreateVehicle(model, VehhicleLoc));
+                LoadSetup(World.CreateVehicle(model, VehicleLoc));
             }
         }
         /// <summary>
         /// Applies the loaded file's setup to a vehicle just created in the cargo bay, which becomes the
         /// cargo bay vehicle.
         /// </summary>
-        public void Load2(Vehicle vehicle)
+        public void LoadSetup(Vehicle vehicle)
         {
             SavedVehicle = vehicle;
             vehicle.PrimaryColor = Config.GetValue<VehicleColor>("Vehicle", "Primary", vehicle.PrimaryColor);
